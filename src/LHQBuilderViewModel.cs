@@ -139,6 +139,7 @@ namespace JallaTra.Android
                     System.Console.WriteLine(Class.SimpleName + ": 115");
 
                     isLoading.PostValue(new Boolean(false));
+                    return;
                 }
 
                 // The expert tags and CVR requests start here so they run while the slots and
