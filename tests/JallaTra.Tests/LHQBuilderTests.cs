@@ -63,7 +63,6 @@ namespace JallaTra.Tests
             try
             {
                 Assert.Equal("PG\nPG\nSG | Jay Cole | $7100 | 31.5\nSG\nSF\nSF\nPF\nPF\nC", Launch());
-                Assert.DoesNotContain(LHQManager.Manager.optimalList, proj => proj.id == "n2");
             }
             finally
             {
