@@ -227,8 +227,8 @@ namespace JallaTra.Android
                 if (LHQManager.Manager.optimalList.Count > 0)
                 {
                     showError = false;
+                    // SelectSlate clears loading when its work is done.
                     SelectSlate();
-                    isLoading.PostValue(new Boolean(false));
                 }
                 else
                 {
@@ -376,8 +376,9 @@ namespace JallaTra.Android
                     Dictionary<string, Dictionary<string, LBSportDefinitions>> sports =
                         (Dictionary<string, Dictionary<string, LBSportDefinitions>>)JsonConvert.DeserializeObject(res, sportModels);
 
-                    // On null input, or when the site or sport key is missing, slateDefinitions
-                    // keeps its earlier value. The KeyNotFoundException is swallowed.
+                    // An empty reply keeps the earlier slateDefinitions. A missing site or sport key,
+                    // or a reply that can't be parsed, fails the setup's Wait, so no other sport's
+                    // definitions are used.
                     if (sports == null) return;
 
                     Dictionary<string, LBSportDefinitions> grids = sports[DataManager.Manager.PreferredSite.Name.ToLower()];
@@ -385,6 +386,7 @@ namespace JallaTra.Android
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
             });
         }

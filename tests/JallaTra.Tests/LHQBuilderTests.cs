@@ -25,15 +25,15 @@ namespace JallaTra.Tests
         }
 
         // Runs the step and waits until isLoading has been posted that many times: a load that
-        // selects its slate posts true, true, false, false.
-        static void Run(Action step, int posts = 4)
+        // selects its slate posts true, true, false.
+        static void Run(Action step, int posts = 3)
         {
             int start = AndroidHost.handOvers;
             step();
             Assert.True(SpinWait.SpinUntil(() => AndroidHost.handOvers - start >= posts, 10000));
         }
 
-        static LHQBuilderViewModel Load(int sportId, string hashtag, string site, int posts = 4)
+        static LHQBuilderViewModel Load(int sportId, string hashtag, string site, int posts = 3)
         {
             Prefer(sportId, hashtag, site);
             var viewModel = new LHQBuilderViewModel();
