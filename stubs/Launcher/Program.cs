@@ -7,6 +7,7 @@ using Android.App;
 using JallaTra.Android;
 using JallaTra.Core.Data.Manager;
 using JallaTra.Core.Models;
+using JallaTra.Core.Networking;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
@@ -32,7 +33,7 @@ namespace JallaTra.Launcher
 
         public static void Main(string[] args)
         {
-            WebApplication server = Serve("http://localhost:5080/");
+            WebApplication server = Serve(WebService.baseUrl);
             if (args.Length == 3)
             {
                 DataManager.Manager.PreferredSport = new Sport { Id = int.Parse(args[0]), Hashtag = args[1] };

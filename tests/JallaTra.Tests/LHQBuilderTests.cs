@@ -6,6 +6,7 @@ using Android.App;
 using JallaTra.Android;
 using JallaTra.Core.Data.Manager;
 using JallaTra.Core.Models;
+using JallaTra.Core.Networking;
 using Xunit;
 
 namespace JallaTra.Tests
@@ -15,7 +16,7 @@ namespace JallaTra.Tests
     {
         static LHQBuilderTests()
         {
-            JallaTra.Launcher.Program.Serve("http://localhost:5080/");
+            JallaTra.Launcher.Program.Serve(WebService.baseUrl);
         }
 
         static void Prefer(int sportId, string hashtag, string site)
