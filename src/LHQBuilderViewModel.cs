@@ -59,11 +59,11 @@ namespace JallaTra.Android
             string currentDate = myDate.ToString("yyyy") + "/" + myDate.ToString("MM") + "/" + myDate.ToString("dd");
             return DataManager.Manager.getLHQXSlates(DataManager.Manager.PreferredSport.Hashtag.ToLower(), currentDate).ContinueWith(task =>
             {
-                string test = task.Result;
+                string res = task.Result;
                 try
                 {
                     Type myData = typeof(Dictionary<string, Dictionary<string, Slate>>);
-                    Dictionary<string, Dictionary<string, Slate>> lhqxSlates = (Dictionary<string, Dictionary<string, Slate>>)JsonConvert.DeserializeObject(test, myData);
+                    Dictionary<string, Dictionary<string, Slate>> lhqxSlates = (Dictionary<string, Dictionary<string, Slate>>)JsonConvert.DeserializeObject(res, myData);
 
                     // Site keys are matched in lower case, so the site name is lowered before
                     // lookup.
@@ -381,8 +381,8 @@ namespace JallaTra.Android
                     // definitions are used.
                     if (sports == null) return;
 
-                    Dictionary<string, LBSportDefinitions> grids = sports[DataManager.Manager.PreferredSite.Name.ToLower()];
-                    LHQManager.Manager.slateDefinitions = grids[DataManager.Manager.PreferredSport.Hashtag.ToLower()];
+                    Dictionary<string, LBSportDefinitions> siteSports = sports[DataManager.Manager.PreferredSite.Name.ToLower()];
+                    LHQManager.Manager.slateDefinitions = siteSports[DataManager.Manager.PreferredSport.Hashtag.ToLower()];
                 }
                 catch (Exception ex)
                 {
@@ -403,9 +403,9 @@ namespace JallaTra.Android
                     JObject loadable = (JObject)JsonConvert.DeserializeObject(res, myData);
                     // The grid list sits under data.results. If parsing fails, allGrids keeps its
                     // previous contents.
-                    JObject decryptedLoadable = (JObject)loadable?.GetValue("data");
+                    JObject loadableData = (JObject)loadable?.GetValue("data");
                     //init loadable grid view
-                    allGrids = JsonConvert.DeserializeObject<List<Grid>>(decryptedLoadable?.GetValue("results")?.ToString(), DefaultSerializerSettings);
+                    allGrids = JsonConvert.DeserializeObject<List<Grid>>(loadableData?.GetValue("results")?.ToString(), DefaultSerializerSettings);
                 }
                 catch (Exception ex)
                 {
