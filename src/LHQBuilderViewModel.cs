@@ -62,8 +62,7 @@ namespace JallaTra.Android
                 string res = task.Result;
                 try
                 {
-                    Type myData = typeof(Dictionary<string, Dictionary<string, Slate>>);
-                    Dictionary<string, Dictionary<string, Slate>> lhqxSlates = (Dictionary<string, Dictionary<string, Slate>>)JsonConvert.DeserializeObject(res, myData);
+                    Dictionary<string, Dictionary<string, Slate>> lhqxSlates = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, Slate>>>(res);
 
                     // Site keys are matched in lower case, so the site name is lowered before
                     // lookup.
@@ -354,8 +353,7 @@ namespace JallaTra.Android
         {
             try
             {
-                Type filterInfo = typeof(ExpertTags);
-                return (ExpertTags)JsonConvert.DeserializeObject(experts, filterInfo);
+                return JsonConvert.DeserializeObject<ExpertTags>(experts);
             }
             catch (Exception ex)
             {
@@ -372,9 +370,8 @@ namespace JallaTra.Android
 
                 try
                 {
-                    Type sportModels = typeof(Dictionary<string, Dictionary<string, LBSportDefinitions>>);
                     Dictionary<string, Dictionary<string, LBSportDefinitions>> sports =
-                        (Dictionary<string, Dictionary<string, LBSportDefinitions>>)JsonConvert.DeserializeObject(res, sportModels);
+                        JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, LBSportDefinitions>>>(res);
 
                     // An empty reply keeps the earlier slateDefinitions. A missing site or sport key,
                     // or a reply that can't be parsed, fails the setup's Wait, so no other sport's
@@ -399,8 +396,7 @@ namespace JallaTra.Android
 
                 try
                 {
-                    Type myData = typeof(JObject);
-                    JObject loadable = (JObject)JsonConvert.DeserializeObject(res, myData);
+                    JObject loadable = JsonConvert.DeserializeObject<JObject>(res);
                     // The grid list sits under data.results. If parsing fails, allGrids keeps its
                     // previous contents.
                     JObject loadableData = (JObject)loadable?.GetValue("data");
@@ -418,8 +414,7 @@ namespace JallaTra.Android
             // if jarray, then that means there is no CVR because the cvr object is empty
             try
             {
-                Type cvrObject = typeof(LHQ_CVRObject);
-                LHQ_CVRObject cvrData = (LHQ_CVRObject)JsonConvert.DeserializeObject(cvr_object, cvrObject);
+                LHQ_CVRObject cvrData = JsonConvert.DeserializeObject<LHQ_CVRObject>(cvr_object);
                 if (!(cvrData?.players is JArray))
                 {
                     LHQManager.Manager.parseCVR(cvrData);
@@ -453,8 +448,7 @@ namespace JallaTra.Android
                 
                 try
                 {
-                    Type teams = typeof(LHQAttributesRoot);
-                    LHQAttributesRoot attrs = (LHQAttributesRoot)JsonConvert.DeserializeObject(res, teams);
+                    LHQAttributesRoot attrs = JsonConvert.DeserializeObject<LHQAttributesRoot>(res);
                     LHQManager.Manager.parseAttributes(attrs);
                 }
                 catch (Exception ex)
