@@ -368,23 +368,16 @@ namespace JallaTra.Android
             {
                 var res = task.Result;
 
-                try
-                {
-                    Dictionary<string, Dictionary<string, LBSportDefinitions>> sports =
-                        JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, LBSportDefinitions>>>(res);
+                Dictionary<string, Dictionary<string, LBSportDefinitions>> sports =
+                    JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, LBSportDefinitions>>>(res);
 
-                    // An empty reply keeps the earlier slateDefinitions. A missing site or sport key,
-                    // or a reply that can't be parsed, fails the setup's Wait, so no other sport's
-                    // definitions are used.
-                    if (sports == null) return;
+                // An empty reply keeps the earlier slateDefinitions. A missing site or sport key,
+                // or a reply that can't be parsed, fails the setup's Wait, so no other sport's
+                // definitions are used.
+                if (sports == null) return;
 
-                    Dictionary<string, LBSportDefinitions> siteSports = sports[DataManager.Manager.PreferredSite.Name.ToLower()];
-                    LHQManager.Manager.slateDefinitions = siteSports[DataManager.Manager.PreferredSport.Hashtag.ToLower()];
-                }
-                catch (Exception ex)
-                {
-                    throw;
-                }
+                Dictionary<string, LBSportDefinitions> siteSports = sports[DataManager.Manager.PreferredSite.Name.ToLower()];
+                LHQManager.Manager.slateDefinitions = siteSports[DataManager.Manager.PreferredSport.Hashtag.ToLower()];
             });
         }
 
